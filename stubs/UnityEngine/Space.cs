@@ -80,17 +80,9 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = new Vector3(1, 1, 1);
 
-        public override Bounds bounds
-        {
-            get
-            {
-                Vector3 p = transform.position;
-                return new Bounds(new Vector3(p.x + center.x, p.y + center.y, p.z + center.z), size);
-            }
-        }
+        public override Bounds bounds { get { return new Bounds(transform.position, size); } }
     }
 
     /// <summary>
