@@ -63,7 +63,7 @@ namespace DungeonDLL
 
         }
 
-        protected void Destory()
+        protected void OnDestroy()
         {
 
             OnExit();

@@ -91,7 +91,7 @@ namespace DungeonDLL
             {
                 List<Observer> observers = notifications[notification];
 
-                foreach (Observer observer in observers)
+                foreach (Observer observer in observers.ToArray())
                 {
                     if (observer != null)
                         observer.Execute(obj);

@@ -14,6 +14,7 @@ namespace DungeonDLL.Tests
     {
         public Touch touch;
         public bool usePositionOverload;
+        public bool exited;
 
         protected override void InitOriginValues()
         {
@@ -31,6 +32,11 @@ namespace DungeonDLL.Tests
 
         protected override void ProcessTouch(Vector2 tw)
         {
+        }
+
+        protected override void OnExit()
+        {
+            exited = true;
         }
 
         protected override void PerformUPdate()
@@ -112,12 +118,18 @@ namespace DungeonDLL.Tests
             List<string> calls = new List<string>();
             MonoBehaviour first = new GameObject().AddComponent<MonoBehaviour>();
             MonoBehaviour second = new GameObject().AddComponent<MonoBehaviour>();
-            DHNotificationCenter.instance.AddObserver(second, obj => calls.Add("second " + obj), "hit");
+            // The second removes itself while the post runs; the first is still reached.
+            DHNotificationCenter.instance.AddObserver(second, obj =>
+            {
+                calls.Add("second " + obj);
+                DHNotificationCenter.instance.RemoveObserver(second, "hit");
+            }, "hit");
             DHNotificationCenter.instance.AddObserver(first, obj => calls.Add("first " + obj), "hit");
 
             DHNotificationCenter.instance.PostNotification("hit", 7);
+            DHNotificationCenter.instance.PostNotification("hit", 8);
 
-            Assert.Equal(new[] { "second 7", "first 7" }, calls);
+            Assert.Equal(new[] { "second 7", "first 7", "first 8" }, calls);
         }
 
         [Fact]
@@ -152,6 +164,8 @@ namespace DungeonDLL.Tests
 
             AssertDelta(30, 40, touch);
             Assert.True(touch.bPress);
+            UnityEngine.Object.Destroy(joystick.gameObject);
+            Assert.True(joystick.exited);
         }
 
         [Fact]

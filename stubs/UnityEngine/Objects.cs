@@ -21,13 +21,14 @@ namespace UnityEngine
             return s_live.FindAll(type.IsInstanceOfType).ToArray();
         }
 
-        // Destroying a GameObject destroys its components with it.
+        // Destroying a GameObject sends OnDestroy to its components and destroys them with it.
         public static void Destroy(Object obj)
         {
             obj.m_destroyed = true;
             s_live.Remove(obj);
             if (obj is GameObject go)
             {
+                go.SendMessage("OnDestroy");
                 foreach (Component component in go.m_components)
                 {
                     Destroy(component);
