@@ -8,12 +8,12 @@ namespace DungeonDLL
         protected Camera m_colliderCamera;
         protected Collider m_collider;
         private Vector3 m_vtemp;
-        private int UILayer;
+        private int m_uixLayerMask;
 
         protected void InitCollider(GameObject colliderGo)
         {
             // Layer bitmask for the raycast, so only colliders on the "UIX" layer can be hit.
-            UILayer = 1 << LayerMask.NameToLayer("UIX");
+            m_uixLayerMask = 1 << LayerMask.NameToLayer("UIX");
             m_collider = colliderGo.GetComponent<Collider>();
             m_colliderCamera = Utility.GetCamera(colliderGo, "UIX");
         }
@@ -48,7 +48,7 @@ namespace DungeonDLL
             RaycastHit hit;
             // The nearest hit must be this joystick's collider itself, so an overlapping UI
             // collider in front blocks the touch.
-            if (Physics.Raycast(ray, out hit, Mathf.Infinity, UILayer)
+            if (Physics.Raycast(ray, out hit, Mathf.Infinity, m_uixLayerMask)
                 && hit.collider == m_collider)
             {
                 return true;
