@@ -11,10 +11,8 @@ namespace DungeonDLL
             // match it.
             go.layer = LayerMask.NameToLayer(LayerName);
 
-            foreach (var x in UnityEngine.Object.FindObjectsOfType(typeof(Camera)))
+            foreach (Camera cam in UnityEngine.Object.FindObjectsOfType(typeof(Camera)))
             {
-                Camera cam = x as Camera;
-
                 // Returns the first camera whose culling mask includes that layer, or null if none
                 // does.
                 if ((cam.cullingMask & (1 << go.layer)) != 0)
