@@ -22,7 +22,7 @@ namespace DungeonDLL
             private MonoBehaviour m_Observer;
             private NTCFunction m_Function;
 
-            public Observer(MonoBehaviour observer, NTCFunction function, string name1)
+            public Observer(MonoBehaviour observer, NTCFunction function, string name)
             {
                 m_Observer = observer;
                 m_Function = function;
