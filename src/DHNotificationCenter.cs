@@ -12,7 +12,8 @@ namespace DungeonDLL
         /// <summary>
         /// Created lazily on first access and never replaced; there is no locking.
         /// </summary>
-        private static DHNotificationCenter _instance; private Dictionary<string, List<Observer>> notifications = new Dictionary<string, List<Observer>>();
+        private static DHNotificationCenter _instance;
+        private Dictionary<string, List<Observer>> notifications = new Dictionary<string, List<Observer>>();
         public static DHNotificationCenter instance { get { if (_instance == null) { _instance = new DHNotificationCenter(); } return _instance; } }
         private DHNotificationCenter()
         {
